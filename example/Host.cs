@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Host {
     private const string USAGE = "commands: wait SECONDS | click WHAT | key Escape | signin yes|no | score N";
 
-    /// <summary>The scenes' part: each level's behaviours, filled as the inspector would.</summary>
+    // The scenes' part: each level's behaviours, filled as the inspector would.
     public static MonoBehaviour[] Level (int level) {
         // Level 2 is the driving scene, which this project doesn't hold: only its LoadAd is here.
         var behaviours = new MonoBehaviour[][] { new[] { new Loading () }, new[] { new Menu () }, new[] { new LoadAd () }, new[] { new GameOver () } }[level];
@@ -22,7 +22,6 @@ public static class Host {
             var value = (UnityEngine.Object) Activator.CreateInstance (f.FieldType);
             value.name = f.Name;
             if (value is GUISkin skin) skin.customStyles = new[] { new GUIStyle () };
-            if (value is MonoBehaviour b) Fill (b);
             f.SetValue (o, value);
         }
     }

@@ -115,17 +115,13 @@ namespace UnityEngine {
         public static void ShowAchievementsUI () { Active.ShowAchievementsUI (); }
     }
 
-    /// <summary>
-    /// The engine's own part: loads the levels that the host composes, keeps the clock and runs
-    /// frames, and records what each frame drew.
-    /// </summary>
+    // The engine's own part: loads the levels that the host composes, runs frames and records what they drew.
     public static class Engine {
         public const double FrameTime = 1.0 / 60;
         public record Control (string kind, Rect rect, string what);
 
-        /// <summary>Builds the behaviours of a level, as a scene holds them.</summary>
         public static Func<int, MonoBehaviour[]> Levels;
-        public static MonoBehaviour[] Behaviours = new MonoBehaviour[0];
+        public static MonoBehaviour[] Behaviours;
         public static List<Control> Drawn = new List<Control> ();
         public static bool HasQuit;
         private static double time;
@@ -165,7 +161,7 @@ namespace UnityEngine {
 
         public static void Press (KeyCode pressed) { key = pressed; Frame (); }
 
-        /// <summary>Clicks the middle of the control that the last frame drew with this text or picture.</summary>
+        // Clicks the middle of the control that the last frame drew with this text or picture.
         public static bool Click (string what) {
             var c = Drawn.Find (d => d.what == what);
             if (c == null) return false;

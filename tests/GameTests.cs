@@ -23,6 +23,7 @@ public class GameTests {
     private static bool Shows (string what) { return Engine.Drawn.Exists (c => c.what == what); }
     private static void Click (string what) { Assert.True (Engine.Click (what), what); }
     private int Count (string text) { return printed.ToString ().Split (text).Length - 1; }
+    private static string Texture (GameObject bike) { return bike.renderer.material.GetTexture ("_MainTex").name; }
 
     private static Menu OpenMenu (params (string key, int value)[] prefs) {
         foreach (var p in prefs) PlayerPrefs.SetInt (p.key, p.value);
@@ -59,21 +60,16 @@ public class GameTests {
     [Fact]
     public void MenuRestoresTheSavedBikeSoundAndHighScore () {
         var menu = OpenMenu (("car_index", 4), ("sound_off", 1), ("high_score", 1200));
-        Assert.True (menu.harley.activeInHierarchy);
-        Assert.False (menu.sportBike.activeInHierarchy);
-        Assert.Equal ("harley_text1", menu.harley.renderer.material.GetTexture ("_MainTex").name);
+        Assert.Equal ((true, false, "harley_text1"), (menu.harley.activeInHierarchy, menu.sportBike.activeInHierarchy, Texture (menu.harley)));
         Assert.Equal (0, AudioListener.volume);
-        Assert.Equal ("High Score: 1200", menu.score.text);
-        Assert.Equal ("High Score: 1200", menu.score_shadow.text);
+        Assert.Equal (("High Score: 1200", "High Score: 1200"), (menu.score.text, menu.score_shadow.text));
     }
 
     [Fact]
     public void ChangeBikeWrapsAndLocksTheBikesPricedAboveTheHighScore () {
         var menu = OpenMenu (("car_index", 5), ("high_score", 300));
         Click ("Change Bike");
-        Assert.True (menu.sportBike.activeInHierarchy);
-        Assert.False (menu.harley.activeInHierarchy);
-        Assert.Equal ("sport_text0", menu.sportBike.renderer.material.GetTexture ("_MainTex").name);
+        Assert.Equal ((true, false, "sport_text0"), (menu.sportBike.activeInHierarchy, menu.harley.activeInHierarchy, Texture (menu.sportBike)));
         Click ("Change Bike");
         Click ("Change Bike");
         Assert.True (Shows ("Not Enough Points") && Shows ("Score 500 points to unlock!") && Shows ("padlock"));
@@ -89,8 +85,7 @@ public class GameTests {
         Click ("Change Bike");
         Click ("Not Enough Points");
         Engine.Run (2);
-        Assert.Equal (1, Application.loadedLevel);
-        Assert.Equal (1, PlayerPrefs.GetInt ("car_index"));
+        Assert.Equal ((1, 1), (Application.loadedLevel, PlayerPrefs.GetInt ("car_index")));
         PlayerPrefs.SetInt ("high_score", 500);
         Engine.Frame ();
         ClickLoads ("Play", 1, 2);
@@ -125,8 +120,7 @@ public class GameTests {
         PlayerPrefs.SetInt ("high_score", 800);
         Engine.Load (2);
         var over = EndRun (1200);
-        Assert.Equal (1, Count ("[ad] shows the \"gameover\" ad"));
-        Assert.Equal (1200, PlayerPrefs.GetInt ("high_score"));
+        Assert.Equal ((1, 1200), (Count ("[ad] shows the \"gameover\" ad"), PlayerPrefs.GetInt ("high_score")));
         Assert.Equal (("25", "25"), (over.scoreLabel.text, over.hScoreLabel.text));
         var notice = new HashSet<bool> ();
         for (int i = 0; i < 120; i++) {
@@ -147,17 +141,14 @@ public class GameTests {
         Assert.False (over.hScoreNotification.activeInHierarchy);
         Assert.Equal (("800", "800", "25"), (over.hScoreLabel.text, over.hScoreLabelShadow.text, over.scoreLabel.text));
         Engine.Run (1);
-        Assert.Equal (("300", "300"), (over.scoreLabel.text, over.scoreLabelShadow.text));
-        Assert.Equal (800, PlayerPrefs.GetInt ("high_score"));
-        Assert.Equal (0, AudioListener.volume);
+        Assert.Equal (("300", "300", 800, 0f), (over.scoreLabel.text, over.scoreLabelShadow.text, PlayerPrefs.GetInt ("high_score"), AudioListener.volume));
     }
 
     [Fact]
     public void ScoresAndAchievementsAreReportedOnceAndOnlyWhileSignedIn () {
         var games = (PlayGamesPlatform) Social.Active;
         EndRun (2100);
-        Assert.Equal (0, Count ("[play games] report"));
-        Assert.Equal (0, PlayerPrefs.GetInt ("points_250"));
+        Assert.Equal ((0, 0), (Count ("[play games] report"), PlayerPrefs.GetInt ("points_250")));
         PlayGamesPlatform.SignInAnswer = true;
         Engine.Frame ();
         Click ("leaderboardIcon");
@@ -165,8 +156,7 @@ public class GameTests {
         EndRun (2100);
         Assert.Equal (2100, games.Scores["YOUR_LEADERBOARD_ID"]);
         Assert.Equal (new[] { "YOUR_ACHIEVEMENT_ID_250", "YOUR_ACHIEVEMENT_ID_1000", "YOUR_ACHIEVEMENT_ID_2000" }, games.Progress.Keys);
-        Assert.All (new[] { 250, 1000, 2000 }, n => Assert.Equal (1, PlayerPrefs.GetInt ("points_" + n)));
-        Assert.Equal (0, PlayerPrefs.GetInt ("points_3000"));
+        Assert.Equal (new[] { 1, 1, 1, 0 }, new[] { 250, 1000, 2000, 3000 }.Select (n => PlayerPrefs.GetInt ("points_" + n)));
         Assert.Equal (1, Count ("of YOUR_ACHIEVEMENT_ID_250"));
     }
 
